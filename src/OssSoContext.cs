@@ -120,6 +120,7 @@ namespace Ixdalin.OSSSO.Infrastructure
 
             foreach (var entry in ChangeTracker.Entries())
             {
+                Console.WriteLine($"{entry.Entity.GetType().Name}: {entry.State}");
             }
         }
     }

@@ -1,0 +1,8 @@
+namespace Ixdalin.OSSSO.Domain.AggregatesModel
+{
+    public enum CardTechnologyType
+    {
+        NoTechnology,
+        Mifare
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ixdalin.OSSSO.Domain.Services.Cards
+{
+    public enum CardState
+    {
+        Active,
+        Blocked
+    }
+}
