@@ -27,6 +27,16 @@ namespace Ixdalin.OSSSO.Infrastructure.Tests
             return new OssSoContext(options, mediator ?? new Mediator(new ServiceCollection().BuildServiceProvider().GetService));
         }
 
+        /// <summary>
+        /// Stores what a test starts from, in a context of its own.
+        /// </summary>
+        public void Store(params object[] entities)
+        {
+            using var context = NewContext();
+            context.AddRange(entities);
+            context.SaveChanges();
+        }
+
         public void Dispose() => _connection.Dispose();
     }
 }
