@@ -19,13 +19,15 @@ namespace Ixdalin.OSSSO.Infrastructure.Repositories
 		public IUnitOfWork UnitOfWork => _context;
 		/// <summary>
 		/// Reads through this query are never tracked, so entities it returns can be handed back to
-		/// Update without clashing with instances already held by the context. The includes load
+		/// Update without clashing with instances already held by the context. Identity resolution
+		/// gives a door or schedule shared by two assignments one instance, so that handing it back
+		/// does not attach the same key twice. The includes load
 		/// each assignment's doors and door groups along with their schedules, week models and time
 		/// periods.
 		/// </summary>
 		private IQueryable<CredentialHolderAuthorization> QueryableWithIncludes =>
 		_context.CredentialHolderAuthorizations
-				.AsNoTracking()
+				.AsNoTrackingWithIdentityResolution()
 				.Include(ca => ca.AuthorizationAssignments)
 					.ThenInclude(aa => aa.Authorization)
 						.ThenInclude(x => x.Doors)
