@@ -121,7 +121,21 @@ namespace Ixdalin.OSSSO.Infrastructure.Tests
                 // The dropped rows are deleted, not left behind.
                 Assert.Equal(1, context.ScheduleWeekModels.Count());
                 Assert.Equal(1, context.ScheduleTimePeriods.Count());
+            }
 
+            using (var context = database.NewContext())
+            {
+                // A schedule handed in from outside the context: the stored period it drops is deleted too.
+                var repository = new ScheduleRepository(context);
+                repository.Update(new Schedule { Id = schedule.Id, WeekModels = new List<ScheduleWeekModel> { new ScheduleWeekModel { Id = schedule.WeekModels[0].Id } } });
+                await repository.UnitOfWork.SaveEntitiesAsync();
+            }
+
+            using (var context = database.NewContext())
+            {
+                var repository = new ScheduleRepository(context);
+                var updated = await repository.FindAsync(schedule.Id, default);
+                Assert.Empty(Assert.Single(updated.WeekModels).TimePeriods);
                 repository.Delete(updated);
                 await repository.UnitOfWork.SaveEntitiesAsync();
             }

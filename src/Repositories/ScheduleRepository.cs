@@ -97,7 +97,10 @@ namespace Ixdalin.OSSSO.Infrastructure.Repositories
             }
 
             // remove if necessary
-            var currSchedule = _context.Schedules.FirstOrDefault(schedule => schedule.Id == scheduleToUpdate.Id);
+            var currSchedule = _context.Schedules
+                .Include(schedule => schedule.WeekModels)
+                .ThenInclude(weekModel => weekModel.TimePeriods)
+                .FirstOrDefault(schedule => schedule.Id == scheduleToUpdate.Id);
             // A schedule not yet stored has no children to remove.
             if (currSchedule == null)
             {
