@@ -8,7 +8,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<AuthorizationAssignment> builder)
         {
-            builder.ToTable("authorizationassignments", "ossso");
+            builder.ToTable("authorizationassignments", OssSoContext.DefaultSchema);
             // The composite key lets one credential holder authorization reference a given
             // authorization at most once.
             builder.HasKey(aa => new { aa.CredentialHolderAuthorizationId, aa.AuthorizationId });

@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
         public void Configure(EntityTypeBuilder<Authorization> builder)
         {
             // Maps Authorization to the authorizations table in the ossso schema, keyed by Id.
-            builder.ToTable("authorizations", "ossso");
+            builder.ToTable("authorizations", OssSoContext.DefaultSchema);
             builder.HasKey(a => a.Id);
         }
     }

@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
         public void Configure(EntityTypeBuilder<AuthorizedDoor> builder)
         {
             // Maps AuthorizedDoor to the authorizeddoors table in the ossso schema, keyed by Id.
-            builder.ToTable("authorizeddoors", "ossso");
+            builder.ToTable("authorizeddoors", OssSoContext.DefaultSchema);
             builder.HasKey(ad => ad.Id);
         }
     }

@@ -10,7 +10,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
         {
             // Maps AuthorizedDoorGroup to the authorizeddoorgroups table in the ossso schema,
             // keyed by Id.
-            builder.ToTable("authorizeddoorgroups", "ossso");
+            builder.ToTable("authorizeddoorgroups", OssSoContext.DefaultSchema);
             builder.HasKey(d => d.Id);
         }
     }

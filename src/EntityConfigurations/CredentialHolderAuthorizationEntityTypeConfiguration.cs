@@ -8,7 +8,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<CredentialHolderAuthorization> builder)
         {
-            builder.ToTable("credentialholderauthorizations", "ossso");
+            builder.ToTable("credentialholderauthorizations", OssSoContext.DefaultSchema);
             builder.HasKey(ca => ca.Id);
 
             // At most one CredentialHolderAuthorization row per credential holder; a second insert

@@ -8,7 +8,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<Door> builder)
         {
-            builder.ToTable("doors", "ossso");
+            builder.ToTable("doors", OssSoContext.DefaultSchema);
             builder.HasKey(d => d.Id);
             // DomainEvents stays in memory only and gets no column.
             builder.Ignore(d => d.DomainEvents);

@@ -8,7 +8,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<DoorGroupDoor> builder)
         {
-            builder.ToTable("doorgroupdoors", "ossso");
+            builder.ToTable("doorgroupdoors", OssSoContext.DefaultSchema);
             // The composite key stops a door from being added to the same group twice.
             builder.HasKey(ddg => new { ddg.DoorId, ddg.DoorGroupId});
 

@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
         public void Configure(EntityTypeBuilder<DoorGroup> builder)
         {
             // Maps DoorGroup to the doorgroups table in the ossso schema, keyed by Id.
-            builder.ToTable("doorgroups", "ossso");
+            builder.ToTable("doorgroups", OssSoContext.DefaultSchema);
             builder.HasKey(g => g.Id);
         }
     }

@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
         public void Configure(EntityTypeBuilder<Schedule> builder)
         {
             // Maps Schedule to the schedules table in the ossso schema, keyed by Id.
-            builder.ToTable("schedules", "ossso");
+            builder.ToTable("schedules", OssSoContext.DefaultSchema);
             builder.HasKey(s => s.Id);
         }
     }

@@ -10,7 +10,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<ScheduleTimePeriod> builder)
         {
-            builder.ToTable("scheduletimeperiods", "ossso");
+            builder.ToTable("scheduletimeperiods", OssSoContext.DefaultSchema);
             builder.HasKey(p => p.Id);
 
             // Stored as whole seconds in an int; fractions of a second are cut off, e.g.

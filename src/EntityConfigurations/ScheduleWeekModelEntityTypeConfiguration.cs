@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<ScheduleWeekModel> builder)
         {
-            builder.ToTable("scheduleweekmodels", "ossso");
+            builder.ToTable("scheduleweekmodels", OssSoContext.DefaultSchema);
             builder.HasKey(schedule => schedule.Id);
             // Foreign keys already discovered are set to cascade, so deleting a parent also
             // removes its week models.

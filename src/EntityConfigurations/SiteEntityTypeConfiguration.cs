@@ -9,7 +9,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<Site> builder)
         {
-            builder.ToTable("sites", "ossso");
+            builder.ToTable("sites", OssSoContext.DefaultSchema);
             builder.HasKey(x => x.Id);
             // OssSoId must be unique across sites.
             builder.HasIndex(x => x.OssSoId).IsUnique();

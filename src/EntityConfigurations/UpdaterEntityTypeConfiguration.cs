@@ -10,7 +10,7 @@ namespace Ixdalin.OSSSO.Infrastructure.EntityConfigurations
     {
         public void Configure(EntityTypeBuilder<Updater> builder)
         {
-            builder.ToTable("updaters", "ossso");
+            builder.ToTable("updaters", OssSoContext.DefaultSchema);
             builder.HasKey(updater => updater.Id);
             builder.Ignore(updater => updater.DomainEvents);
 
